@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace LOLRecorder
+{
+    public class ReplayList : ListView
+    {
+        public ReplayList()
+        {
+        }
+    }
+}
