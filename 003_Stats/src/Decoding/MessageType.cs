@@ -1,5 +1,4 @@
 using System.Runtime.Serialization.Json;
-using Microsoft.DirectX;
 using Utils;
 
 namespace Stats.Decoding
