@@ -109,7 +109,7 @@ namespace LOLReplay
             }
 
 
-            Utils.LOLUtils.LogData.Read(this.reader, this.version);
+            Utils.LogData.Read(this.reader, this.version);
 
             if (compressed)
             {

@@ -49,7 +49,7 @@ namespace Utils
                 // Starts a new line every 16 bytes.
                 if (++n > 16)
                 {
-                    n = 0;
+                    n = 1;
                     Trace.Write("\n");
                 }
                 Trace.Write(b.ToString("X2") + " ");

@@ -330,9 +330,7 @@ namespace Utils
             {
                 spectator = true;
                 int newlastIndex = command.IndexOf(' ', lastIndex + 1);
-                // The extracted ip keeps the space in front of it, because the substring starts at
-                // the earlier space.
-                ip = command.Substring(lastIndex, newlastIndex - lastIndex);
+                ip = command.Substring(lastIndex + 1, newlastIndex - lastIndex - 1);
                 lastIndex = newlastIndex;
             }
             int next = command.IndexOf(' ', lastIndex + 1) + 1;
