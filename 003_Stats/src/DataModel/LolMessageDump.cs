@@ -33,13 +33,13 @@ namespace Stats.DataModel
                         // all get a timestamp just below zero.
                         prevMsg.Timestamp = -0.0001f;
                     }
-                    syncAmount = clkMsg.Timestamp;
+                    syncAmount = clkMsg.Timestamp - clkMsg.Timesync;
                     msg.Timestamp = clkMsg.Timesync;
                 }
                 else
                 {
-                    // Example: if the first sync had a raw timestamp of 12.5, a later message at
-                    // 20.0 is stored at 7.5.
+                    // Example: if the first sync had a raw timestamp of 12.5 and a Timesync of 2.0,
+                    // a later message at 20.0 is stored at 9.5.
                     msg.Timestamp -= syncAmount;
                 }
                 this.Add(msg);

@@ -21,6 +21,11 @@ namespace Stats.Decoding
         public Decoder(ReplayFile basefile, bool debug = false)
             : base(basefile, debug) { }
 
+        /// <summary>
+        /// Turns the actions of one group into typed messages.
+        /// </summary>
+        protected abstract IEnumerable<LolMessage> interpretActionGroup(float ts, IEnumerable<ActionMessageSkeleton> actions);
+
         public override IEnumerable<LolMessage> DecodePacket(float ts, byte[] bytes)
         {
             List<LolMessage> messages = new List<LolMessage>();
@@ -102,8 +107,8 @@ namespace Stats.Decoding
                         break;
 
                     case MessageType.TeamSetup:
-                        // Only MessageDecodeException is caught here and no partial results are
-                        // kept; any other exception leaves DecodePacket.
+                        // A malformed team setup adds nothing; decoding goes on with the next
+                        // outer message.
                         try
                         {
                             // Only team setup data whose first byte is 0x66 yields a message;
@@ -113,7 +118,7 @@ namespace Stats.Decoding
                                 messages.Add(new SummonerNameMessage(ts, message.Data));
                             }
                         }
-                        catch (MessageDecodeException ex)
+                        catch (Exception ex)
                         {
                             if (debugMode)
                             {
@@ -123,13 +128,12 @@ namespace Stats.Decoding
                         break;
 
                     case MessageType.ChatMessage:
-                        // As with team setup, only MessageDecodeException is caught; other
-                        // exceptions leave DecodePacket.
+                        // As with team setup, a malformed chat message adds nothing.
                         try
                         {
                             messages.Add(new ChatMessage(ts, message.Data));
                         }
-                        catch (MessageDecodeException ex)
+                        catch (Exception ex)
                         {
                             if (debugMode)
                             {

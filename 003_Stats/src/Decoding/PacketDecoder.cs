@@ -161,9 +161,12 @@ namespace Stats.Decoding
                                     _codeCounters[(int)opcode] = message_id;
                                 else
                                 {
-                                    // message is older than last message, ignore it
+                                    // message is older than last message, skip past it
                                     if (message_id <= _codeCounters[(int)opcode] || (_buffers[(int)opcode].Contains(message_id)))
+                                    {
+                                        startingByte += 4 + PacketDecoder.ReadBigEndianUInt16(data, startingByte + 2);
                                         break;
+                                    }
 
                                     // if in line, read from message
                                     if ((_codeCounters[(int)opcode] + 1) == message_id)
