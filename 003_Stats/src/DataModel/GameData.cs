@@ -92,6 +92,7 @@ namespace Stats.DataModel
 
             NameTable = new EntityNameTable();
             setMap();
+            _breakdownInfo = Map.Name == "Summoner's Rift" ? new SRBreakdownInfo(this) : new BreakdownInfoBase(this);
             RefreshNameTable();
 
         }

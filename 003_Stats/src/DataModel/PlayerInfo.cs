@@ -323,10 +323,10 @@ namespace Stats.DataModel
 
             Inventory = new List<InventorySlot>();
             // Always creates exactly six slots, numbered 0 to 5, each replayed from the dump by
-            // InventorySlot.
+            // InventorySlot up to the same cutoff.
             for (int i = 0; i < 6; i++)
             {
-                Inventory.Add(new InventorySlot(id, i, game));
+                Inventory.Add(new InventorySlot(id, i, game, timestamp));
             }
 
             var kills = game.MessageDump.OfType<NonChampionDeathMessage>().Where(msg => msg.Killer == id && msg.Timestamp < timestamp);

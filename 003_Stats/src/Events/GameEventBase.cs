@@ -1,6 +1,6 @@
 /*
  * Base for timed game events stored with DataContract serialization. The KnownType entries let the
- * serializer write and read the two listed subclasses through a reference typed as this base.
+ * serializer write and read the three death events through a reference typed as this base.
  */
 using System.Runtime.Serialization;
 
@@ -12,6 +12,7 @@ namespace Stats.Events
     [DataContract]
     [KnownType(typeof(ChampionDeathEvent))]
     [KnownType(typeof(TurretDeathEvent))]
+    [KnownType(typeof(InhibitorDeathEvent))]
     public abstract class GameEventBase
     {
         [DataMember]
