@@ -10,7 +10,7 @@ namespace Stats.Decoding
     /// </summary>
     public class PacketDecodeException : Exception
     {
-        public byte[] Data { get; protected set; }
+        public new byte[] Data { get; protected set; }
         public int Offset { get; protected set; }
         public IEnumerable<OuterMessage> SuccessfulMessages { get; protected set; }
 
@@ -29,7 +29,7 @@ namespace Stats.Decoding
     /// </summary>
     public class MessageDecodeException : Exception
     {
-        public byte[] Data { get; protected set; }
+        public new byte[] Data { get; protected set; }
         public IEnumerable<LolMessage> SuccessfulMessages { get; protected set; }
 
         public MessageDecodeException(string message, Exception inner, byte[] data, IEnumerable<LolMessage> successfulMessages)
