@@ -25,16 +25,25 @@ public class RecorderTests
             sent.Select((b, i) => new Packet { time = i * 30, bytes = b, length = b.Length }));
 
         PacketLogger.Init(null);
+        Directory.CreateDirectory(Path.Combine(dir, "logs"));
+        File.WriteAllText(Path.Combine(dir, "logs", "crash.txt"), "crash report\n");
+        File.WriteAllText(Path.Combine(dir, "logs", "cut_short_game.log"), "Version: 1.0.0.132\nCommandLine: 10.0.0.2 5099 a2V5 7\n");
+        Thread.Sleep(500);
         Assert.Equal(0, GameStandIn.Program.Main(new[] { game, Path.Combine(dir, "logs"), "127.0.0.1", "5111" }));
-        string saved = null;
-        for (int i = 0; i < 50 && saved == null; i++)
+        string[] saved = new string[0];
+        for (int i = 0; i < 50 && saved.Length < 2; i++)
         {
             Thread.Sleep(100);
-            saved = Directory.Exists(Path.Combine(dir, "replays")) ? Directory.GetFiles(Path.Combine(dir, "replays")).FirstOrDefault() : null;
+            saved = Directory.Exists(Path.Combine(dir, "replays")) ? Directory.GetFiles(Path.Combine(dir, "replays")).OrderBy(f => f).ToArray() : saved;
         }
         PacketLogger.End();
 
-        ReplayReader replay = new ReplayReader(saved, true, false, false, false);
+        ReplayReader cutShort = new ReplayReader(saved[0], true, false, false, false);
+        Assert.Equal("1.0.0.132", cutShort.gameVersion);
+        Assert.Equal("10.0.0.2 5099 a2V5 7", cutShort.ip + " " + cutShort.port + " " + cutShort.secretString);
+        Assert.Equal(cutShort.reader.BaseStream.Length, cutShort.reader.BaseStream.Position);
+        cutShort.Close();
+        ReplayReader replay = new ReplayReader(saved[1], true, false, false, false);
         Assert.Equal("1.0.0.131", replay.gameVersion);
         Assert.Equal("1.0.0.131", LOLUtils.GetVersionFromHash(replay.lrf.clientHash, false));
         Assert.Equal(TestReplay.Heroes, replay.logData.heros);

@@ -12,7 +12,7 @@ using Utils;
 namespace LOLRecorder
 {
     /// <summary>
-    /// Records every game played while the program runs. A game shows itself by a new log file in the
+    /// Records every game played while the program runs. A game shows itself by a new .log file in the
     /// game's log folder with the lines "Version: v", "CommandLine: ip port key accountid", "Hero: name"
     /// and, when it is over, "Game ended". The UDP datagrams its server (ip:port) sends are captured
     /// through a raw socket and saved as an .lrf replay in the replay folder.
@@ -114,8 +114,12 @@ namespace LOLRecorder
         static void CheckLog(Socket socket, byte[] buffer)
         {
             foreach (string file in ListLogs())
-                if (logFile == null && knownLogs.Add(file))
+                if (file.EndsWith(".log") && knownLogs.Add(file))
+                {
+                    // a newer game log takes over: the game recorded from the older one is saved as it stands
+                    Save();
                     logFile = file;
+                }
             if (logFile == null)
                 return;
 
