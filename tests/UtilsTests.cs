@@ -15,9 +15,9 @@ public class UtilsTests
     [Fact]
     public void JsonReadsAndWrites()
     {
-        var chunks = Json.GetPendingChunks("[[{\"Key\":\"id\",\"Value\":7},{\"Key\":\"name\",\"Value\":\"Ann\"}]]");
-        Assert.Equal(7, chunks[0]["id"]);
-        Assert.Equal("Ann", chunks[0]["name"]);
+        var chunks = Json.GetPendingChunks("[{\"chunkId\":1,\"duration\":30000},{\"chunkId\":2,\"name\":\"Ann\"}]");
+        Assert.Equal(30000, chunks[0]["duration"]);
+        Assert.Equal("Ann", chunks[1]["name"]);
 
         var d = new Dictionary<string, string> { { "a", "1" }, { "b", "\"x\"" }, { "c", "{\"d\":2}" }, { "e", "[1,2]" }, { "f", "55" } };
         string s = Json.MakeJSONString(d);

@@ -9,7 +9,7 @@ namespace Utils
 {
 	public class Json
 	{
-		public static DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(List<Dictionary<string, object>>));
+		public static DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(List<Dictionary<string, object>>), new DataContractJsonSerializerSettings { UseSimpleDictionaryFormat = true });
 
 		/// <summary>
 		/// Deserializes a JSON array of objects; the string is encoded as ASCII, so any non-ASCII
