@@ -228,10 +228,11 @@ public class AnalysisTests
     public void MultiKillsFromGapsBetweenKills()
     {
         var g = TwoPlayers(24);
-        foreach (float t in new[] { 100f, 105, 112, 130, 200, 208 }) g.Kill(t, Purple, Blue);
-        foreach (float t in new[] { 300f, 301, 302, 303, 304, 400, 409 }) g.Kill(t, Blue, Purple);
+        foreach (float t in new[] { 100f, 105, 112, 130, 200, 208, 500, 501, 502, 503, 504, 505 }) g.Kill(t, Purple, Blue);
+        foreach (float t in new[] { 300f, 301, 302, 303, 304, 305, 400, 409 }) g.Kill(t, Blue, Purple);
         var b = g.Game().BreakdownStats;
-        Assert.Equal(new[] { 1, 1, 0, 0 }, b.BlueMultiKills);
+        // A streak longer than five counts as a penta.
+        Assert.Equal(new[] { 1, 1, 0, 1 }, b.BlueMultiKills);
         Assert.Equal(new[] { 0, 0, 0, 1 }, b.PurpleMultiKills);
     }
 

@@ -86,6 +86,8 @@ public class DecoderTests
         var unparsed = (UnparsedActionMessage)msgs[3];
         Assert.Equal(0xEE, unparsed.Opcode);
         Assert.Equal(new byte[] { 0xCD }, unparsed.Data);
+        Assert.Throws<MessageDecodeException>(() => new MultiValueMessage(0f, 1, new byte[] { 1, 2, 3, 4 }, 0x61,
+            new[] { MessageValueType.UINT, MessageValueType.BYTE }.ToList()));
     }
 
     [Fact]

@@ -135,7 +135,8 @@ namespace Stats.DataModel
                             // index 1 and resets to 1.
                             if (timeBetweenKills < 8.2f)
                             {
-                                candidateCounter++;
+                                // A streak longer than five stays a penta.
+                                candidateCounter = Math.Min(candidateCounter + 1, 5);
                             }
                             else
                             {
@@ -345,7 +346,7 @@ namespace Stats.DataModel
 
                             if (timeBetweenKills < 8.2f)
                             {
-                                candidateCounter++;
+                                candidateCounter = Math.Min(candidateCounter + 1, 5);
                             }
                             else
                             {

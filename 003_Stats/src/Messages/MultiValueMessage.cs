@@ -121,7 +121,7 @@ namespace Stats.Messages
                             break;
                     }
                 }
-                catch (ArgumentOutOfRangeException e)
+                catch (Exception e) when (e is ArgumentOutOfRangeException || e is IndexOutOfRangeException)
                 {
 
                     // Wraps the read failure with the whole payload as hex, the failing type, the

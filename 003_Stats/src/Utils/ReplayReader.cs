@@ -55,9 +55,14 @@ namespace Utils
             BinaryReader reader = OpenReplayFile(ref replayFilename);
             // 0 means the file could not be opened, not a real version number.
             if (reader == null) return 0;
-			Int32 v = reader.ReadInt32();
-			reader.Close();
-			return v;
+			try
+			{
+				return reader.ReadInt32();
+			}
+			finally
+			{
+				reader.Close();
+			}
 		}
 
 
@@ -209,10 +214,11 @@ namespace Utils
                         if (prompt)
                         {
                             DialogResult dr = MessageBox.Show("Error unpacking replay file:\n" + replayFilename + "\nContinue anyway?", "Error unpacking", MessageBoxButtons.OKCancel);
-                            // On cancel, reader and targetStream stay open and tempFilename may
-                            // hold partial data.
+                            // On cancel, tempFilename may hold partial data.
                             if (dr != DialogResult.OK)
                             {
+                                reader.Close();
+                                targetStream.Close();
                                 error = true;
                                 return;
                             }
