@@ -135,6 +135,8 @@ namespace LOLReplay
                     DialogResult d = MessageBox.Show("Error unpacking replay file:\n" + replayFilename + "\nContinue anyway?", "Error unpacking", MessageBoxButtons.OKCancel);
                     if (d != DialogResult.OK)
                     {
+                        this.reader.Close();
+                        outFileStream.Close();
                         this.error = true;
                         return;
                     }
