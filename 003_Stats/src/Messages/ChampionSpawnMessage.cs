@@ -53,11 +53,11 @@ namespace Stats.Messages
 
             Slot = data.GetInt32(4);
 
-            Team = (int)data[10];
+            Team = data[10];
 
-            TeamSlot = (int)data[13];
+            TeamSlot = data[13];
 
-            SkinNumber = (int)data[14];
+            SkinNumber = data[14];
 
             SummonerName = data.GetString(18);
 

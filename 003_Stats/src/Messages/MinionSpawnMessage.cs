@@ -70,15 +70,15 @@ namespace Stats.Messages
 
             // Byte 4 is skipped. The wave is byte 5 and the type is byte 6, which GameData casts
             // to MinionType.
-            Wave = (int)data[5];
+            Wave = data[5];
 
-            MinionTypeID = (int)data[6];
+            MinionTypeID = data[6];
 
             // The two 16-bit fields are read out of order: bytes 9 and 10 feed BonusHealth, and
             // bytes 7 and 8 feed BonusUnknown.
-            BonusHealth = (int)data.GetInt16(9);
+            BonusHealth = data.GetInt16(9);
 
-            BonusUnknown = (int)data.GetInt16(7);
+            BonusUnknown = data.GetInt16(7);
                 
         }
 

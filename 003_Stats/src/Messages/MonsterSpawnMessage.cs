@@ -43,7 +43,7 @@ namespace Stats.Messages
 
 
             //[313     ] - Holds monster camp id
-            Camp = (int)data[313];
+            Camp = data[313];
 
             Coordinates = new List<Coordinate>();
             // Each coordinate takes 12 bytes from byte 5, stored as X, Z, Y. For i = 2 that puts X

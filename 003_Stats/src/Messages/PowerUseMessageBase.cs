@@ -113,7 +113,7 @@ namespace Stats.Messages
             }
         }
 
-        public PowerUseMessageBase(float ts, uint activeEndID) : base(ts, activeEndID)
+        public PowerUseMessageBase(float ts, uint activeEntID) : base(ts, activeEntID)
         {
         }
     }

@@ -34,8 +34,8 @@ namespace Stats.Messages
             _targetIDs = new List<uint>();
             ByteData = data;
 
-            int num = data.GetInt16(0x00);
-            for (int i = 0; i < num; i++)
+            int targetCount = data.GetInt16(0x00);
+            for (int i = 0; i < targetCount; i++)
             {
                 // The IDs start right after the two-byte count; with a count of 2 they are read at
                 // offsets 2 and 6.

@@ -52,10 +52,10 @@ namespace Stats.Messages
             // more.
             Parts.Add(data.GetSlice(0x54, 0x5c));
             Parts.Add(data[0x5c]);
-            UInt16 num = data.GetUInt16(0x5d);
+            UInt16 remainingLength = data.GetUInt16(0x5d);
             // The set count is derived from the 16-bit field; for example a value of 0x78 (120)
             // gives (120 − 86) / 17 = 2 sets. Integer division drops any remainder.
-            int num2 = (num - 0x56) / 0x11;
+            int setCount = (remainingLength - 0x56) / 0x11;
             Parts.Add(data.GetInt32(0x5f));
             Parts.Add(data.GetUInt32(0x63));
             Parts.Add(data[0x67]);
@@ -64,31 +64,31 @@ namespace Stats.Messages
             Parts.Add(data.GetUInt32(0x70));
             Coordinates.Add(data.GetCoordinate(0x74));
             Coordinates.Add(data.GetCoordinate(0x80));
-            int num3 = 0x8c;
+            int offset = 0x8c;
             // Each set uses 17 bytes: a count byte, a 4-byte entity ID and a 12-byte coordinate;
-            // num3 ends just past the last set.
-            for (int i = 0; i < num2; i++)
+            // offset ends just past the last set.
+            for (int i = 0; i < setCount; i++)
             {
                 Sets.Add(new UnkSet
                 {
-                    CountByte = data[num3],
-                    EntityID = data.GetUInt32(num3 + 0x01),
-                    Coord = data.GetCoordinate(num3 + 0x05)
+                    CountByte = data[offset],
+                    EntityID = data.GetUInt32(offset + 0x01),
+                    Coord = data.GetCoordinate(offset + 0x05)
                 });
-                num3 += 0x11;
+                offset += 0x11;
             }
 
-            // The trailing fields are read relative to num3, so they shift by 0x11 bytes for each
+            // The trailing fields are read relative to offset, so they shift by 0x11 bytes for each
             // set.
-            Parts.Add(data[num3]);
-            Parts.Add(data.GetFloat(num3 + 0x01));
-            Parts.Add(data.GetFloat(num3 + 0x05));
-            Parts.Add(data.GetFloat(num3 + 0x09));
-            Parts.Add(data.GetInt32(num3 + 0x0d));
-            Parts.Add(data.GetFloat(num3 + 0x11));
-            Parts.Add(data.GetUInt16(num3 + 0x15));
-            Parts.Add(data.GetFloat(num3 + 0x17));
-            Coordinates.Add(data.GetCoordinate(num3 + 0x1b));
+            Parts.Add(data[offset]);
+            Parts.Add(data.GetFloat(offset + 0x01));
+            Parts.Add(data.GetFloat(offset + 0x05));
+            Parts.Add(data.GetFloat(offset + 0x09));
+            Parts.Add(data.GetInt32(offset + 0x0d));
+            Parts.Add(data.GetFloat(offset + 0x11));
+            Parts.Add(data.GetUInt16(offset + 0x15));
+            Parts.Add(data.GetFloat(offset + 0x17));
+            Coordinates.Add(data.GetCoordinate(offset + 0x1b));
         }
 
         public class UnkSet

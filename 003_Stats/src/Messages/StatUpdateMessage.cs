@@ -29,14 +29,13 @@ namespace Stats.Messages
             // Holds the whole group buffer, not just this block, so ByteString prints every block
             // in the group.
             this.Data = data;
-            Byte[] flags = data;
             byte statlistcode, i;
             UInt32 stattypecode;
             byte j;
             StatKey key;
 
 
-            statlistcode = flags[pointer++];
+            statlistcode = data[pointer++];
 
             EntityID = data.GetUInt32(pointer);
             pointer += 4;

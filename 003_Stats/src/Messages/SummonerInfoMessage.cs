@@ -46,7 +46,7 @@ namespace Stats.Messages
             _summSpells[1] = data.GetInt32(124);
 
             int runeID, masteryID, idx;
-            byte runeCount;
+            byte masteryCount;
 
             //[0 - 120]
             /*-------------- Handling the rune information: 4 Bytes of ID per rune slot ----------- */
@@ -78,14 +78,14 @@ namespace Stats.Messages
                 // There are 30 records of 5 bytes from byte 128, each a 4-byte ID followed by a
                 // count byte, so the last record spans bytes 273 to 277. If an ID repeats, its
                 // last record's count wins.
-                runeCount = data[idx + 4];
+                masteryCount = data[idx + 4];
 
                 masteryID = data.GetInt32(idx);
 
                 if (masteryID == 0)
                     continue;
 
-                _masteryCounts[masteryID] = (int)runeCount;
+                _masteryCounts[masteryID] = masteryCount;
                 
             }
         }
