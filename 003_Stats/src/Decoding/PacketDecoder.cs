@@ -123,7 +123,7 @@ namespace Stats.Decoding
                     switch (opcode)
                     {
                         // 0x4904: Pathing action
-                        case (UInt16)0x4904:
+                        case 0x4904:
                             message_id = PacketDecoder.ReadBigEndianUInt16(data, startingByte + 2);
                             message_length = PacketDecoder.ReadBigEndianUInt16(data, startingByte + 4);
                             message_payload = data.Skip(startingByte + 6).Take(message_length).ToArray();
@@ -149,7 +149,7 @@ namespace Stats.Decoding
                                 messages.Add(new OuterMessage(MessageType.StatUpdateGroup, message_payload));
                             break;
                         // 0x8603: Action message
-                        case (UInt16)34307:
+                        case 34307:
                             message_id = PacketDecoder.ReadBigEndianUInt16(data, startingByte);
 
                             // Ordering only starts after the first team setup message. Before
@@ -157,29 +157,29 @@ namespace Stats.Decoding
                             if (_startedActions)
                             {
                                 // if first parsed message, use first message_id
-                                if (_codeCounters[(int)opcode] == 0)
-                                    _codeCounters[(int)opcode] = message_id;
+                                if (_codeCounters[opcode] == 0)
+                                    _codeCounters[opcode] = message_id;
                                 else
                                 {
                                     // message is older than last message, skip past it
-                                    if (message_id <= _codeCounters[(int)opcode] || (_buffers[(int)opcode].Contains(message_id)))
+                                    if (message_id <= _codeCounters[opcode] || (_buffers[opcode].Contains(message_id)))
                                     {
                                         startingByte += 4 + PacketDecoder.ReadBigEndianUInt16(data, startingByte + 2);
                                         break;
                                     }
 
                                     // if in line, read from message
-                                    if ((_codeCounters[(int)opcode] + 1) == message_id)
+                                    if ((_codeCounters[opcode] + 1) == message_id)
                                     {
-                                        _codeCounters[(int)opcode] += 1;
+                                        _codeCounters[opcode] += 1;
 
                                         // Consumes buffered ids that are now contiguous; after 5
                                         // is accepted with 6 and 7 buffered, the counter ends at 7
                                         // and both are removed.
-                                        while (_buffers[(int)opcode].Contains((_codeCounters[(int)opcode] + 1)))
+                                        while (_buffers[opcode].Contains((_codeCounters[opcode] + 1)))
                                         {
-                                            _codeCounters[(int)opcode] += 1;
-                                            _buffers[(int)opcode].Remove(_codeCounters[(int)opcode]);
+                                            _codeCounters[opcode] += 1;
+                                            _buffers[opcode].Remove(_codeCounters[opcode]);
                                         }
                                     }
                                     // if message ahead of count, store it
@@ -188,7 +188,7 @@ namespace Stats.Decoding
                                         // Ids that skip ahead are remembered so they can be
                                         // consumed once the gap is filled. The message itself is
                                         // still emitted below.
-                                        _buffers[(int)opcode].Add(message_id);
+                                        _buffers[opcode].Add(message_id);
                                     }
                                 }
                             }
@@ -205,7 +205,7 @@ namespace Stats.Decoding
 
                             break;
                         // 0x8606: Team Setup message (including Summoner Name messages)
-                        case (UInt16)34310:
+                        case 34310:
                             message_id = PacketDecoder.ReadBigEndianUInt16(data, startingByte);
                             message_length = PacketDecoder.ReadBigEndianUInt16(data, startingByte + 2);
                             message_payload = data.Skip(startingByte + 4).Take(message_length).ToArray();
@@ -221,7 +221,7 @@ namespace Stats.Decoding
                             _startedActions = true;
                             break;
                         // 0x8605: Chat message
-                        case (UInt16)34309:
+                        case 34309:
                             message_id = PacketDecoder.ReadBigEndianUInt16(data, startingByte);
                             message_length = PacketDecoder.ReadBigEndianUInt16(data, startingByte + 2);
                             message_payload = data.Skip(startingByte + 4).Take(message_length).ToArray();
@@ -234,20 +234,20 @@ namespace Stats.Decoding
                             startingByte += 4 + message_length;
                             break;
                         // 0x8600: Item Buy message
-                        case (UInt16)34304:
+                        case 34304:
                             message_id = PacketDecoder.ReadBigEndianUInt16(data, startingByte);
                             message_length = PacketDecoder.ReadBigEndianUInt16(data, startingByte + 2);
                             // Item purchases are skipped without decoding.
                             startingByte += 4 + message_length;
                             break;
-                        case (UInt16)1793:
-                        case (UInt16)1796:
-                        case (UInt16)18689:
+                        case 1793:
+                        case 1796:
+                        case 18689:
                             // These codes have a 6-byte header with the length at offset 4.
                             message_length = PacketDecoder.ReadBigEndianUInt16(data, startingByte + 4);
                             startingByte += 6 + message_length;
                             break;
-                        case (UInt16)34819:
+                        case 34819:
                             message_length = PacketDecoder.ReadBigEndianUInt16(data, startingByte + 4);
                             startingByte += 6 + message_length;
                             break;
