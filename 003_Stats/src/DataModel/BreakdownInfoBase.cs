@@ -175,11 +175,11 @@ namespace Stats.DataModel
                 {
                     _blueAces = new List<AceRecord>();
                     // Maps each purple player ID to alive (true) or dead (false); all start alive.
-                    var dict = new Dictionary<uint, bool>();
+                    var alive = new Dictionary<uint, bool>();
                     var purpleIDs = myData.PurpleTeam.Select(player => player.ID);
                     foreach (uint id in purpleIDs)
                     {
-                        dict[id] = true;
+                        alive[id] = true;
                     }
 
                     // Only deaths and respawns of purple players matter, since an ace for blue
@@ -201,9 +201,9 @@ namespace Stats.DataModel
                         if (action is BasicKillMessage)
                         {
                             var kill = action as BasicKillMessage;
-                            dict[kill.Killed] = false;
+                            alive[kill.Killed] = false;
                             // An ace starts at the kill that leaves no purple player marked alive.
-                            if (dict.Where(pair => pair.Value).Count() == 0)
+                            if (alive.Where(pair => pair.Value).Count() == 0)
                             {
                                 // The kill's timestamp becomes the ace's start time; the end time
                                 // is filled in at the next respawn.
@@ -213,7 +213,7 @@ namespace Stats.DataModel
                         else
                         {
                             var respawn = action as ChampionRespawnMessage;
-                            dict[respawn.ActiveEntityID] = true;
+                            alive[respawn.ActiveEntityID] = true;
                             // The first respawn after an ace closes it; an ace still open when the
                             // timeline ends is never added to the list.
                             if (currentAce != null)
@@ -379,11 +379,11 @@ namespace Stats.DataModel
                 {
                     _purpleAces = new List<AceRecord>();
                     // Tracks which blue players are alive; every blue ID starts as true.
-                    var dict = new Dictionary<uint, bool>();
+                    var alive = new Dictionary<uint, bool>();
                     var blueIDs = myData.BlueTeam.Select(player => player.ID);
                     foreach (uint id in blueIDs)
                     {
-                        dict[id] = true;
+                        alive[id] = true;
                     }
 
                     var kills = myData.MessageDump
@@ -402,9 +402,9 @@ namespace Stats.DataModel
                         if (action is BasicKillMessage)
                         {
                             var kill = action as BasicKillMessage;
-                            dict[kill.Killed] = false;
+                            alive[kill.Killed] = false;
                             // An ace for purple opens when no blue player remains marked alive.
-                            if (dict.Where(pair => pair.Value).Count() == 0)
+                            if (alive.Where(pair => pair.Value).Count() == 0)
                             {                             
                                 currentAce = new AceRecord(0, kill.Timestamp, 0f);
                             }
@@ -412,7 +412,7 @@ namespace Stats.DataModel
                         else
                         {
                             var respawn = action as ChampionRespawnMessage;
-                            dict[respawn.ActiveEntityID] = true;
+                            alive[respawn.ActiveEntityID] = true;
                             // Any blue respawn ends the open ace at its timestamp and stores it.
                             if (currentAce != null)
                             {

@@ -48,14 +48,14 @@ namespace Stats.DataModel
                 where msg.ItemSlot == slot
                 where msg.ActiveEntityID == playerid
                 where msg.Timestamp < timestamp
-                select (ActionMessage)msg;
+                select msg;
 
             IEnumerable<ActionMessage> buys =
                 from msg in message_list.OfType<ItemBuyMessageBase>()
                 where msg.ItemSlot == slot
                 where msg.ActiveEntityID == playerid
                 where msg.Timestamp < timestamp
-                select (ActionMessage)msg;
+                select msg;
 
             // A refresh message counts only if at least one of its sets targets this slot, which
             // guarantees that the lookup during replay finds a set.
@@ -64,19 +64,19 @@ namespace Stats.DataModel
                 where msg.Sets.Where(set => set.Slot == slot).Count() > 0
                 where msg.ActiveEntityID == playerid
                 where msg.Timestamp < timestamp
-                select (ActionMessage)msg;
+                select msg;
 
             IEnumerable<ActionMessage> useitem =
                 from msg in message_list.OfType<ItemUseMessage>()
                 where msg.ItemSlot == slot
                 where msg.ActiveEntityID == playerid
                 where msg.Timestamp < timestamp
-                select (ActionMessage)msg;
+                select msg;
 
             // OrderBy is stable, so messages with equal timestamps keep the union order: sells,
             // then buys, refreshes and uses.
             var query =
-                (from ActionMessage x in sell.Union(buys).Union(refresh).Union(useitem)
+                (from x in sell.Union(buys).Union(refresh).Union(useitem)
                  orderby x.Timestamp
                  select x);
 

@@ -86,9 +86,7 @@ namespace Stats.DataModel
         {
             get
             {
-                var itemele = XElement.Parse(Resources132.Items);
-
-                return new ItemDefinitionDictionary(itemele);
+                return new ItemDefinitionDictionary(XElement.Parse(Resources132.Items));
             }
         }
 
@@ -96,8 +94,7 @@ namespace Stats.DataModel
         {
             get
             {
-                var itemele = XElement.Parse(Resources133.Items);
-                return new ItemDefinitionDictionary(itemele);
+                return new ItemDefinitionDictionary(XElement.Parse(Resources133.Items));
             }
         }
 

@@ -88,9 +88,9 @@ namespace Stats.DataModel
                     _masteries = new Dictionary<MasteryDefinition, int>();
                     // Builds masteries the same way as runes, from the info message's MasteryCount
                     // into Game.MasteryDefs.
-                    foreach (KeyValuePair<int, int> runeid in infoMessage.MasteryCount)
+                    foreach (KeyValuePair<int, int> masteryid in infoMessage.MasteryCount)
                     {
-                        _masteries[Game.MasteryDefs[runeid.Key]] = runeid.Value;
+                        _masteries[Game.MasteryDefs[masteryid.Key]] = masteryid.Value;
                     }
                 }
 
@@ -290,9 +290,9 @@ namespace Stats.DataModel
             Name = game.NameTable[id];
             // The name-table entry is expected to be "champion/summoner"; index 0 is the champion
             // name and index 1 is the summoner name.
-            string[] temp = Name.Split('/');
-            string champname = temp[0];
-            string summname = temp[1];
+            string[] nameParts = Name.Split('/');
+            string champname = nameParts[0];
+            string summname = nameParts[1];
 
             // Every spawn message is checked, so if several match the summoner name, the last one
             // sets Slot and TeamSlot; with no match both stay 0.

@@ -86,8 +86,7 @@ namespace Stats.DataModel
 
                 foreach (EffectStartMessage effMsg in effects)
                 {
-                    uint killerID = effMsg.TargetID;
-                    if (blueTeamIDs.Contains(killerID))
+                    if (blueTeamIDs.Contains(effMsg.TargetID))
                         redBuffCount++;
                 }
 
@@ -106,8 +105,7 @@ namespace Stats.DataModel
 
                 foreach (EffectStartMessage effMsg in effects)
                 {
-                    uint killerID = effMsg.TargetID;
-                    if (blueTeamIDs.Contains(killerID))
+                    if (blueTeamIDs.Contains(effMsg.TargetID))
                         blueBuffCount++;
 
                 }
@@ -188,8 +186,7 @@ namespace Stats.DataModel
 
                 foreach (EffectStartMessage effMsg in effects)
                 {
-                    uint killerID = effMsg.TargetID;
-                    if (purpleTeamIDs.Contains(killerID))
+                    if (purpleTeamIDs.Contains(effMsg.TargetID))
                         redBuffCount++;
                 }
 
@@ -207,8 +204,7 @@ namespace Stats.DataModel
 
                 foreach (EffectStartMessage effMsg in effects)
                 {
-                    uint killerID = effMsg.TargetID;
-                    if (purpleTeamIDs.Contains(killerID))
+                    if (purpleTeamIDs.Contains(effMsg.TargetID))
                         blueBuffCount++;
 
                 }
