@@ -40,8 +40,7 @@ namespace Utils
 
             // The time is in milliseconds, so adding it to MinValue turns it into a clock time,
             // e.g. 75000 ms prints as 00:01:15.
-            DateTime time = DateTime.MinValue;
-            Trace.WriteLine(time.AddMilliseconds(this.time).ToString("HH:mm:ss"));
+            Trace.WriteLine(DateTime.MinValue.AddMilliseconds(time).ToString("HH:mm:ss"));
 
             int n = 0;
             foreach (byte b in bytes)
